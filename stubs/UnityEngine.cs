@@ -186,9 +186,14 @@ namespace UnityEngine {
 			Debug.Log(message);
 		}
 
+		// as in the engine, an exception in a script is logged and the frame goes on
 		internal void call(string method, params object[] arguments) {
 			MethodInfo m = GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			m?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, arguments, null);
+			try {
+				m?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, arguments, null);
+			} catch (Exception e) {
+				Debug.Log(e);
+			}
 		}
 
 		public void StartCoroutine(IEnumerator routine) {
@@ -217,7 +222,13 @@ namespace UnityEngine {
 		// runs to the next yield: null waits a frame, WaitForSeconds waits scaled time
 		void step(Routine routine) {
 			routine.frame = Engine.frameCount;
-			if (!routine.steps.MoveNext()) {
+			bool more = false;
+			try {
+				more = routine.steps.MoveNext();
+			} catch (Exception e) {
+				Debug.Log(e);
+			}
+			if (!more) {
 				routines.Remove(routine);
 				return;
 			}
