@@ -47,14 +47,17 @@ public class CTRL : MonoBehaviour {
 		crashing = false;
 		running = true;
 
-		// send the racers out again from where they started
+		// send the racers out again from where they started; one still falling from a crash is not
+		// put away during the new run
 		for (int i = 0; i < enemies.Length; i++) {
+			AI ai = enemies[i].GetComponent<AI>();
+			ai.StopAllCoroutines();
 			enemies[i].transform.position = enemyStarts[i];
 			enemies[i].rigidbody.isKinematic = true;
 			enemies[i].rigidbody.useGravity = false;
 			enemies[i].rigidbody.velocity = Vector3.zero;
 			enemies[i].SetActive(true);
-			enemies[i].GetComponent<AI>().enemyInit();
+			ai.enemyInit();
 		}
 
 		if (restart) {

@@ -15,7 +15,6 @@ namespace Vectrosity {
 		public Vector3[] points3;
 		public Color[] colors;
 		public float[] widths;
-		public Material material;
 		public bool smoothWidth;
 		public Joins joins;
 		public GameObject vectorObject;
@@ -24,7 +23,6 @@ namespace Vectrosity {
 			this.name = name;
 			points3 = points;
 			this.colors = colors;
-			this.material = material;
 			widths = new float[points.Length - 1];
 			for (int i = 0; i < widths.Length; i++) widths[i] = width;
 			vectorObject = new GameObject(name);

@@ -51,6 +51,7 @@ public class RacerTests : Play {
 		Assert.True(at("Racer1").y > 2.6f);
 		wait(240);
 		Assert.False(racer.gameObject.activeSelf);
+		Assert.Equal(2, VectorLine.drawing.Count);
 		// the Guy crashes, and the retry sends the racer out again
 		put("Racer2", 0f, 0f);
 		wait(2);
@@ -58,6 +59,13 @@ public class RacerTests : Play {
 		Assert.True(racer.gameObject.activeSelf);
 		Assert.False(racer.hasCrashed);
 		Assert.Equal(-3f, at("Racer1").x, 1);
+		// a racer that crashed just before a retry stays out in the new run
+		put("Racer2", 3.5f, 2.5f);
+		put("Racer1", 0f, 0f);
+		wait(2);
+		retry();
+		wait(240);
+		Assert.True(Scene.find("Racer2").activeSelf);
 	}
 
 	[Fact]
