@@ -18,7 +18,7 @@ namespace UnityEngine {
 		public static Vector2? tap;
 		// each label and button that OnGUI drew in the last frame
 		public static List<(string kind, string text, Rect rect)> drawn = new List<(string, string, Rect)>();
-		public static float time;
+		internal static float time;
 		internal static int frameCount;
 		internal static bool levelToLoad;
 		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
@@ -50,7 +50,7 @@ namespace UnityEngine {
 			}
 		}
 
-		static IEnumerable<T> active<T>() where T : Component {
+		internal static IEnumerable<T> active<T>() where T : Component {
 			return objects.Where(o => o.activeSelf).SelectMany(o => o.components.OfType<T>()).ToArray();
 		}
 
@@ -305,7 +305,7 @@ namespace UnityEngine {
 			hitInfo = new RaycastHit();
 			Vector3 d = direction.normalized;
 			float nearest = distance;
-			foreach (Collider c in Engine.objects.Where(o => o.activeSelf && (layerMask & 1 << o.layer) != 0).SelectMany(o => o.components.OfType<Collider>())) {
+			foreach (Collider c in Engine.active<Collider>().Where(c => (layerMask & 1 << c.gameObject.layer) != 0)) {
 				Vector3 low = c.transform.position - c.size * 0.5f, high = c.transform.position + c.size * 0.5f;
 				float enter = 0f, leave = nearest;
 				bool inside = true;
