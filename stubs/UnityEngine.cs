@@ -186,9 +186,13 @@ namespace UnityEngine {
 			Debug.Log(message);
 		}
 
+		MethodInfo method(string name) {
+			return GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		}
+
 		// as in the engine, an exception in a script is logged and the frame goes on
-		internal void call(string method, params object[] arguments) {
-			MethodInfo m = GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		internal void call(string name, params object[] arguments) {
+			MethodInfo m = method(name);
 			try {
 				m?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, arguments, null);
 			} catch (Exception e) {
@@ -201,8 +205,7 @@ namespace UnityEngine {
 		}
 
 		public void StartCoroutine(string methodName) {
-			MethodInfo m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			start((IEnumerator)m.Invoke(this, null), methodName);
+			start((IEnumerator)method(methodName).Invoke(this, null), methodName);
 		}
 
 		public void StopCoroutine(string methodName) {
