@@ -150,8 +150,8 @@ public class AI : MonoBehaviour {
 		nextL.x -= 0.05f;
 		nextR.x += 0.05f;
 		
-		longL.x += 0.5f;
-		longR.x -= 0.5f;
+		longL.x -= 0.5f;
+		longR.x += 0.5f;
 			
 		bool isThereBlock = false;
 

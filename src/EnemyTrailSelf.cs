@@ -41,6 +41,11 @@ public class EnemyTrailSelf : MonoBehaviour
 		StartCoroutine(initLine());
 	}
 
+	// A racer put away after its crash lost the pending rebuild of its trail; it rebuilds as it comes back.
+	void OnEnable() {
+		if(lineDrawOk && line == null) StartCoroutine(initLine());
+	}
+
 	void Update() {
 		// CTRL holds one shared flag, and the first instance that sees it clears it. With several
 		// trails, only one resets per request.

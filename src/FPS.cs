@@ -33,8 +33,7 @@ public class FPS : MonoBehaviour {
 		// Interval ended - update GUI text and start new interval
         if( timeleft <= 0.0 ){
             // display two fractional digits (f2 format)
-            float fps = Mathf.Round(accum/frames);
-            // fps is already rounded, so the decimals always show .00.
+            float fps = accum/frames;
             string format = System.String.Format("{0:F2} FPS",fps);
             GetComponent<GUIText>().text = format;
 

@@ -390,10 +390,6 @@ namespace UnityEngine {
 			return a + (b - a) * Math.Clamp(t, 0f, 1f);
 		}
 
-		public static float Round(float f) {
-			return (float)Math.Round(f);
-		}
-
 		// a critically damped spring that reaches target in about smoothTime seconds
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime) {
 			float omega = 2f / Math.Max(0.0001f, smoothTime);

@@ -28,6 +28,13 @@ public class RacerTests : Play {
 		put("Racer1", -3f, 8.6f);
 		wait(10);
 		Assert.True(at("Racer1").x < -3.3f);
+		// a block seen by the far right ray alone lies to the right: it turns left, away from it
+		put("Racer1", -5f, 10f);
+		wait(60);
+		put("Block1", -4.1f, 9.2f);
+		put("Racer1", -5f, 10f);
+		wait(10);
+		Assert.True(at("Racer1").x < -5f);
 	}
 
 	[Fact]
@@ -42,29 +49,31 @@ public class RacerTests : Play {
 
 	[Fact]
 	public void aCrashedRacerGoesBackUpIsPutAwayAndComesBackOnTheNextRun() {
-		AI racer = Scene.find("Racer1").GetComponent<AI>();
-		put("Racer1", -3f, 2.5f);
+		AI racer = Scene.find("Racer2").GetComponent<AI>();
+		put("Racer2", 3.5f, 2.5f);
 		wait(2);
 		Assert.True(racer.hasCrashed);
 		Assert.False(racer.rigidbody.isKinematic);
-		Assert.True(at("Racer1").y > 2.6f);
+		Assert.True(at("Racer2").y > 2.6f);
 		wait(240);
 		Assert.False(racer.gameObject.activeSelf);
 		Assert.Equal(2, VectorLine.drawing.Count);
-		// the Guy crashes, and the retry sends the racer out again
-		put("Racer2", 0f, 0f);
+		// the Guy crashes, and the retry sends the racer out again with its trail
+		put("Racer1", 0f, 0f);
 		wait(2);
 		retry();
 		Assert.True(racer.gameObject.activeSelf);
 		Assert.False(racer.hasCrashed);
-		Assert.Equal(-3f, at("Racer1").x, 1);
+		Assert.Equal(3f, at("Racer2").x, 1);
+		wait(7);
+		Assert.Equal(3, VectorLine.drawing.Count);
 		// a racer that crashed just before a retry stays out in the new run
-		put("Racer2", 3.5f, 2.5f);
-		put("Racer1", 0f, 0f);
+		put("Racer1", -3f, 2.5f);
+		put("Racer2", 0f, 0f);
 		wait(2);
 		retry();
 		wait(240);
-		Assert.True(Scene.find("Racer2").activeSelf);
+		Assert.True(Scene.find("Racer1").activeSelf);
 	}
 
 	[Fact]
