@@ -128,13 +128,11 @@ public class AI : MonoBehaviour {
 		
 	void Update () {
 		
-		var dir = (target.position - transform.position).normalized;
-
-		RaycastHit down;
-		RaycastHit next;
-		RaycastHit randD1;
-		RaycastHit randD2;
-		RaycastHit longD;
+		RaycastHit fwdHit;
+		RaycastHit nextLeftHit;
+		RaycastHit nextRightHit;
+		RaycastHit longRightHit;
+		RaycastHit longLeftHit;
 
 
 		Vector3 fwd = Vector3.down;
@@ -143,9 +141,9 @@ public class AI : MonoBehaviour {
 		Vector3 longL = Vector3.down;
 		Vector3 longR = Vector3.down;
 					
-		float dist = 7;
-		float dist2 = 5.5f;
-		float dist3 = 1f;
+		float fwdDist = 7;
+		float nextDist = 5.5f;
+		float longDist = 1f;
 		
 		nextL.x -= 0.05f;
 		nextR.x += 0.05f;
@@ -162,14 +160,7 @@ public class AI : MonoBehaviour {
 		lPos.x = newPos.x - .07f;
 		rPos.x = newPos.x + .07f;
 
-
-		Vector3 lPos2 = newPos;
-		Vector3 rPos2 = newPos;
-
-		lPos2.x = newPos.x - .07f;
-		rPos2.x = newPos.x + .07f;
-
-		Color fwdC = Color.green;
+		Color fwdColor = Color.green;
 		Color nextLeftColor = Color.green;
 		Color nextRightColor = Color.green;
 		
@@ -186,14 +177,13 @@ public class AI : MonoBehaviour {
 			string choice;
 			
 			//cast left first ray
-			if (Physics.Raycast(lPos, nextL, out next, dist2, mask))
+			if (Physics.Raycast(lPos, nextL, out nextLeftHit, nextDist, mask))
 			{
 				
-				if (next.transform.tag == "Block") 
+				if (nextLeftHit.transform.tag == "Block") 
 				{
 					nextLeftColor = Color.red;
 					isThereBlock = true;
-					choice = string.Empty;
 					choice = "left";
 					newPos = preformTurn(newPos, choice);
 				} 
@@ -201,10 +191,10 @@ public class AI : MonoBehaviour {
 			
 			
 			//cast RIGHT NEXT BLOCK RAY
-			else if (Physics.Raycast(rPos, nextR, out randD1, dist2, mask))
+			else if (Physics.Raycast(rPos, nextR, out nextRightHit, nextDist, mask))
 			{
 								
-				if (randD1.transform.tag == "Block") 
+				if (nextRightHit.transform.tag == "Block") 
 				{
 					nextRightColor = Color.red;
 					isThereBlock = true;
@@ -214,9 +204,9 @@ public class AI : MonoBehaviour {
 			}
 						
 			//cast RIGHT far BLOCK RAY
-			else if (Physics.Raycast(rPos2, longR, out randD2, dist3, mask))
+			else if (Physics.Raycast(rPos, longR, out longRightHit, longDist, mask))
 			{
-				if (randD2.transform.tag == "Block") 
+				if (longRightHit.transform.tag == "Block") 
 				{
 					longRightColor = Color.red;
 					isThereBlock = true;
@@ -225,9 +215,9 @@ public class AI : MonoBehaviour {
 				} 
 			}
 			//cast LEFT far BLOCK RAY
-			else if (Physics.Raycast(lPos2, longL, out longD, dist3, mask))
+			else if (Physics.Raycast(lPos, longL, out longLeftHit, longDist, mask))
 			{
-				if (longD.transform.tag == "Block") 
+				if (longLeftHit.transform.tag == "Block") 
 				{
 					longLeftColor = Color.red;
 					isThereBlock = true;
@@ -237,11 +227,11 @@ public class AI : MonoBehaviour {
 			}
 						
 			//cast Directly down BLOCK RAY
-			else if (Physics.Raycast(transform.position, fwd, out down, dist, mask)) 
+			else if (Physics.Raycast(transform.position, fwd, out fwdHit, fwdDist, mask)) 
 			{
-				if (down.transform.tag == "Block") 
+				if (fwdHit.transform.tag == "Block") 
 				{
-					fwdC = Color.red;
+					fwdColor = Color.red;
 					isThereBlock = true;
 					choice = string.Empty;
 					newPos = preformTurn(newPos, choice);					
@@ -284,11 +274,11 @@ public class AI : MonoBehaviour {
 			rigidbody.velocity = (Vector3.up * Ctrl.boarderSpeed);
 		}
 		
-		Debug.DrawRay(transform.position, fwd * dist, fwdC);
-		Debug.DrawRay(lPos, nextL * dist2, nextLeftColor);
-		Debug.DrawRay(rPos, nextR * dist2, nextRightColor);
-		Debug.DrawRay(rPos2, longR * dist3, longRightColor);
-		Debug.DrawRay(lPos2, longL * dist3, longLeftColor);
+		Debug.DrawRay(transform.position, fwd * fwdDist, fwdColor);
+		Debug.DrawRay(lPos, nextL * nextDist, nextLeftColor);
+		Debug.DrawRay(rPos, nextR * nextDist, nextRightColor);
+		Debug.DrawRay(rPos, longR * longDist, longRightColor);
+		Debug.DrawRay(lPos, longL * longDist, longLeftColor);
 		
 	}
 	
