@@ -54,13 +54,13 @@ public class AI : MonoBehaviour {
 	/// choiceDirection indexes choices, so "left" (index 0) gives a weight of +1 and "right" (index
 	/// 1) gives -1. An empty string keeps the previous index but still marks a choice as made.
 	/// </summary>
-	void makeChoice(string choiceWeight)
+	void makeChoice(string turnDir)
 	{
-		if(choiceWeight == string.Empty)
+		if(turnDir == string.Empty)
 		{
 		}
 		
-		else if(choiceWeight == "left")
+		else if(turnDir == "left")
 		{	
 			chosenDirectionPoint = directionLeft.position;
 			choiceDirection = 0;
@@ -68,7 +68,7 @@ public class AI : MonoBehaviour {
 			
 		}
 	
-		else if(choiceWeight == "right")
+		else if(turnDir == "right")
 		{
 			print("going right");
 			chosenDirectionPoint = directionRight.position;
@@ -86,7 +86,7 @@ public class AI : MonoBehaviour {
 	/// The first call with no choice made only records the direction and returns newPos unchanged,
 	/// so the sideways motion begins on the following frame.
 	/// </summary>
-	Vector3 preformTurn(Vector3 newPos, string turnDir)
+	Vector3 performTurn(Vector3 newPos, string turnDir)
 	{
 				
 
@@ -185,7 +185,7 @@ public class AI : MonoBehaviour {
 					nextLeftColor = Color.red;
 					isThereBlock = true;
 					choice = "left";
-					newPos = preformTurn(newPos, choice);
+					newPos = performTurn(newPos, choice);
 				} 
 			}
 			
@@ -199,7 +199,7 @@ public class AI : MonoBehaviour {
 					nextRightColor = Color.red;
 					isThereBlock = true;
 					choice = "right";
-					newPos = preformTurn(newPos, choice);
+					newPos = performTurn(newPos, choice);
 				} 
 			}
 						
@@ -211,7 +211,7 @@ public class AI : MonoBehaviour {
 					longRightColor = Color.red;
 					isThereBlock = true;
 					choice = "right";
-					newPos = preformTurn(newPos, choice);
+					newPos = performTurn(newPos, choice);
 				} 
 			}
 			//cast LEFT far BLOCK RAY
@@ -222,7 +222,7 @@ public class AI : MonoBehaviour {
 					longLeftColor = Color.red;
 					isThereBlock = true;
 					choice = "left";
-					newPos = preformTurn(newPos, choice);
+					newPos = performTurn(newPos, choice);
 				} 
 			}
 						
@@ -234,7 +234,7 @@ public class AI : MonoBehaviour {
 					fwdColor = Color.red;
 					isThereBlock = true;
 					choice = string.Empty;
-					newPos = preformTurn(newPos, choice);					
+					newPos = performTurn(newPos, choice);					
 				}
 			}
 						
