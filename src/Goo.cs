@@ -105,16 +105,14 @@ public class Goo : MonoBehaviour {
     UIInverseMenuBig.fontSize = 48;
     int y_offset = 300;
     GUI.Label(new Rect(sw/2f-200,y_offset-50,400, 100),Ctrl.finalJourneyScore+" meters", UIInverseMenuBig);
-    int X = 0;
-    int Y = y_offset;
     string line = "Personal record: ";
-    GUI.Label(new Rect(sw/2f-300,Y+100,600, 100),line, UIInverseMenu);
-    GUI.Label(new Rect(sw/2f-300,Y+155,600, 100),(PlayerPrefs.GetInt("LocalHighScore"))+" meters", UIInverseMenu);
+    GUI.Label(new Rect(sw/2f-300,y_offset+100,600, 100),line, UIInverseMenu);
+    GUI.Label(new Rect(sw/2f-300,y_offset+155,600, 100),(PlayerPrefs.GetInt("LocalHighScore"))+" meters", UIInverseMenu);
 
     if (GUI.Button(new Rect(sw / 2f - 125 / 2f, y_offset + 400, 125, 125), "", UIRetryBtn)) {
-      print("Debating the prompt " + (float)PlayerPrefs.GetInt("RunCount")/33f);
-      float ratingMark = (float)PlayerPrefs.GetInt("RunCount") / 33f;
-      float bearMark = (float)PlayerPrefs.GetInt("RunCount") / 25f;
+      print("Debating the prompt " + PlayerPrefs.GetInt("RunCount")/33f);
+      float ratingMark = PlayerPrefs.GetInt("RunCount") / 33f;
+      float bearMark = PlayerPrefs.GetInt("RunCount") / 25f;
       int runCount = PlayerPrefs.GetInt("RunCount");
       if (PlayerPrefs.GetInt("alreadyRated") == 0 && runCount>10 && ratingMark%1==0) {
         print("lets rate!");
@@ -209,15 +207,15 @@ public class Goo : MonoBehaviour {
   private void showSettings() {
     GUIStyle UIInverseMenu = new GUIStyle(UIInverse);
     UIInverseMenu.fontSize = 38;
-    int Dx = 200;
+    int y_offset = 200;
     int menuItemHeight = 100;//and text
     int btnHeight = 50;//and text
-    GUI.Label(new Rect(sw / 2f - 200, 100 + Dx, 400, menuItemHeight), "Audio", UIInverseMenu);
-    if (GUI.Button(new Rect(sw / 2f - 100, 200 + Dx, 200, btnHeight), musicDisplay[musicInt], UIBlockButtonInverse)) {
+    GUI.Label(new Rect(sw / 2f - 200, 100 + y_offset, 400, menuItemHeight), "Audio", UIInverseMenu);
+    if (GUI.Button(new Rect(sw / 2f - 100, 200 + y_offset, 200, btnHeight), musicDisplay[musicInt], UIBlockButtonInverse)) {
       actionToggleMusic();
     }
-    GUI.Label(new Rect(sw / 2f - 200, 300 + Dx, 400, menuItemHeight), "Bear?", UIInverseMenu);
-    if (GUI.Button(new Rect(sw / 2f - 100, 400 + Dx, 200, btnHeight), bearDisplay[bearInt], UIBlockButtonInverse)) {
+    GUI.Label(new Rect(sw / 2f - 200, 300 + y_offset, 400, menuItemHeight), "Bear?", UIInverseMenu);
+    if (GUI.Button(new Rect(sw / 2f - 100, 400 + y_offset, 200, btnHeight), bearDisplay[bearInt], UIBlockButtonInverse)) {
       if (PlayerPrefs.GetInt("UnlockedBear") == 0) {
         print("Bear not unlocked yet");
         Debug.Log("preparing to purchase the bear");
@@ -228,7 +226,7 @@ public class Goo : MonoBehaviour {
       }
     }
 
-    if (GUI.Button(new Rect(sw / 2f - 100, 700 + Dx, 200, btnHeight), "Main Menu", UIBlockButtonInverse)) {
+    if (GUI.Button(new Rect(sw / 2f - 100, 700 + y_offset, 200, btnHeight), "Main Menu", UIBlockButtonInverse)) {
       StopAllCoroutines();
       Time.timeScale = 1f;
       Application.LoadLevel(0);
