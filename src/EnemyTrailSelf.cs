@@ -18,7 +18,7 @@ public class EnemyTrailSelf : MonoBehaviour
 	private float increment;
 	
 
-	Transform guy;
+	Transform enemy;
 	public Material lineMaterial;
 	private int maxPoints = 80;
 	private float zed = 1f;
@@ -36,7 +36,7 @@ public class EnemyTrailSelf : MonoBehaviour
 		Ai = this.GetComponent<AI>();
 
 		// The trail follows this object.
-		guy = this.gameObject.transform;
+		enemy = this.gameObject.transform;
 
 		StartCoroutine(initLine());
 	}
@@ -62,7 +62,7 @@ public class EnemyTrailSelf : MonoBehaviour
 		increment = 0.18f;
 		print("START THE LINE");
 		for(int i = 0; i < maxPoints; ++i){
-			point = new Vector3( guy.position.x, (guy.position.y + yStep), zed );
+			point = new Vector3( enemy.position.x, (enemy.position.y + yStep), zed );
 			buffer.Add(point);
 		}
 
@@ -134,7 +134,7 @@ public class EnemyTrailSelf : MonoBehaviour
 					line.vectorObject.transform.position = pos;
 
 				} else {
-					point = new Vector3( guy.position.x, (guy.position.y + yStep), zed );
+					point = new Vector3( enemy.position.x, (enemy.position.y + yStep), zed );
 					buffer.Add(point);
 					print("is this happening?");
 
